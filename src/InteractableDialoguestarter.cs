@@ -1,0 +1,31 @@
+using UnityEngine;
+using Yarn.Unity;
+
+public class InteractableDialoguestarter : Interactable
+{
+    public TextAsset YarnFile;
+    public string StartNode;
+
+    void Start()
+    {
+        OnInteract += StartDialogue;
+    }
+
+    void StartDialogue()
+    {
+        // The collider is off during dialogue so it cannot be opened again, and comes back when
+        // that dialogue ends.
+        GetComponent<Collider2D>().enabled = false;
+        DialogueRunner runner = FindObjectOfType<DialogueRunner>();
+        if (YarnFile)
+            runner.AddScript(YarnFile);
+        runner.startNode = StartNode;
+        runner.StartDialogue();
+        DialogueUI.OnEndDialogueOnce += (a,b)=>
+        {
+            // Also checks Unity's destroyed state, since the object may be gone before the
+            // dialogue ends.
+            if (gameObject != null && gameObject) GetComponent<Collider2D>().enabled = true;
+        };
+    }
+}
