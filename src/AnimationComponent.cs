@@ -62,5 +62,6 @@ public enum DamageCategory
 {
     light,
     medium,
-    heavy
+    heavy,
+    tiny
 }

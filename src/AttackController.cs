@@ -330,7 +330,7 @@ public class AttackController : MonoBehaviour, IControllable {
     /// </summary>
     bool Strike(AnimationComponent ac) {
         AttackData attackData = new AttackData {
-            Damage = ac.DamageCategory.Damage(),
+            Damage = ac.DamageCategory.Damage(100),
             ForceAndDirection = pc.Forward * ac.DamageCategory.KBForce(),
             VerticalForce = ac.verticalKnockback,
             Source = gameObject,

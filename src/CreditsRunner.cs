@@ -35,6 +35,8 @@ public class CreditsRunner : MonoBehaviour
 
     void Start()
     {
+        // Reaching the credits clears the game, which offers hard mode in the main menu.
+        PlayerPrefs.SetInt("cleared", 1);
         // A failure here is logged, and Start still goes on to launch the credits.
         try
         {
