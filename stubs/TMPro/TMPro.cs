@@ -1,0 +1,29 @@
+// Stand-in for TextMesh Pro: text components that keep their text and colour and report text changes.
+using UnityEngine;
+
+namespace TMPro
+{
+    public class TMP_Text : MonoBehaviour
+    {
+        public static event System.Action<TMP_Text> TextChanged;
+
+        [SerializeField] string m_text;
+        public Color color = Color.white;
+
+        public string text
+        {
+            get => m_text;
+            set
+            {
+                if (value == m_text)
+                    return;
+                m_text = value;
+                TextChanged?.Invoke(this);
+            }
+        }
+    }
+
+    public class TextMeshPro : TMP_Text { }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
