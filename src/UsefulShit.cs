@@ -24,14 +24,15 @@ public static class UsefulShit
     }
 
     /// <summary>
-    /// Faces right for a positive value and left (a 180 degree Y turn) for a negative one.
+    /// The art faces left, so a positive value (right) is a 180 degree Y turn and a negative one
+    /// none: MedusaHead turns 180 to fly right, and projectiles with a negative x fly forward.
     /// </summary>
     public static void SetForward(this Transform transform, int forward)
     {
-        transform.rotation = Quaternion.Euler(0, forward < 0 ? 180 : 0, 0);
+        transform.rotation = Quaternion.Euler(0, forward < 0 ? 0 : 180, 0);
     }
 
-    public static int Forward(this Transform transform) => transform.right.x < 0 ? -1 : 1;
+    public static int Forward(this Transform transform) => transform.right.x < 0 ? 1 : -1;
 
     /// <summary>
     /// Runs over a copy, so the action may change the collection.

@@ -28,7 +28,7 @@ namespace UnityEngine
         public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity)
         {
             var hits = Physics2D.Query(Box, null, direction, distance,
-                c => c.gameObject != gameObject && !Physics2D.Ignored(gameObject.layer, c.gameObject.layer));
+                c => c.gameObject != gameObject && (attachedRigidbody == null || c.attachedRigidbody != attachedRigidbody) && !Physics2D.Ignored(gameObject.layer, c.gameObject.layer));
             int n = Math.Min(hits.Length, results.Length);
             Array.Copy(hits, results, n);
             return n;
