@@ -184,7 +184,8 @@ public static class Enemies
         hurt.damage = 300;
         hurt.EasyMultiplier = .7f;
         hurt.Collider = Hitbox(a, "Reach", F * 1.6f, 0, 2, .6f);
-        a.gameObject.AddComponent<TentacleClip>().Hurt = hurt;
+        // The strike clip's event fires the hurt trigger after the wind-up.
+        ClipEvent.Add(a.gameObject, "Strike", "Strike", "Trigger", .5f, 10);
         return a;
     }
 
@@ -210,31 +211,5 @@ public static class Enemies
         Passive(spike, 150, 2);
         b.SpikePrefab = spike;
         return b.gameObject;
-    }
-}
-
-// Stands in for the tentacle's strike clip: its animation event fires the hurt trigger after the
-// wind-up, which the Speed float shortens.
-public class TentacleClip : MonoBehaviour
-{
-    public HurtTrigger Hurt;
-
-    void Update()
-    {
-        var a = GetComponent<Animator>();
-        if (a.GetTrigger("Strike"))
-        {
-            a.ResetTrigger("Strike");
-            StartCoroutine(Strike(a));
-        }
-    }
-
-    IEnumerator Strike(Animator a)
-    {
-        a.Play("Strike");
-        yield return new WaitForSeconds(.5f / Mathf.Max(a.GetFloat("Speed"), .1f));
-        Hurt.Trigger(10);
-        yield return new WaitForSeconds(.3f);
-        a.Play("Idle");
     }
 }

@@ -1,5 +1,5 @@
 // Arena. Map (flat ground, top at y = 0; x ranges):
-//   x < 0 wall | 0-0.8 trigger back to StartingArea "2" | 2 entrance "1" (from StartingArea)
+//   (the axe is unlocked here) x < 0 wall | 0-0.8 trigger back to StartingArea "2" | 2 entrance "1" (from StartingArea)
 //   16 Knight (spawner; death dialogue KnightDown, drops) | 19-22 semisolid platform at y 1.6
 //   32 Otyugh (spawner, drops) | 44.5-46.5 semisolid platform at y 1.6
 //   48 Duelist, the data-driven enemy (spawner, drops)
@@ -21,7 +21,8 @@ Knight: Mind the pit, and what flies above it.
 
     public static void Build()
     {
-        Kit.Common(new Vector2(2, .5f), Kit.Clip("ArenaTheme", 60));
+        // Past the starting area the axe is unlocked.
+        Kit.Common(new Vector2(2, .5f), Kit.Clip("ArenaTheme", 60)).GetComponent<AttackController>().AxeUnlocked = true;
         UnityEngine.Object.FindObjectOfType<DialogueRunner>().AddScript(new TextAsset(Yarn));
         Kit.Entrance("1", 2, .5f, TransitionTypes.ZipRight);
         Kit.Entrance("2", 106, .5f, TransitionTypes.ZipLeft);

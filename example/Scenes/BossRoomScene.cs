@@ -7,7 +7,7 @@ public static class BossRoomScene
 {
     public static void Build()
     {
-        Kit.Common(new Vector2(2, .5f), Kit.Clip("BossTheme", 90));
+        Kit.Common(new Vector2(2, .5f), Kit.Clip("BossTheme", 90)).GetComponent<AttackController>().AxeUnlocked = true;
         Kit.Entrance("1", 2, .5f, TransitionTypes.Fade);
         Kit.CameraArea(0, -1, 20, 8);
         Kit.Box("Floor", "Solid", 10, -1, 22, 2);

@@ -114,6 +114,8 @@ public static class StartingAreaScene
         blob.PassiveHitbox.Collider = go.GetComponent<Collider2D>();
         blob.PassiveHitbox.startActive = true;
         blob.PassiveHitbox.HitFab = Effect("BlobHit", Anim("Splat", .2f));
+        // The heavy attack clip's event strikes 0.6 s in.
+        ClipEvent.Add(go, "Attack", "Attack", "TriggerStrike", .6f);
     }
 
     static GameObject Shot(string name, float size)
@@ -270,6 +272,9 @@ public static class StartingAreaScene
         ceiling.AddComponent<CeilingBlob>().Drop = drip.GetComponent<Projectile>();
         var spikes = Prop("Spikes", 64.5f, .15f, "Hitbox", .3f).AddComponent<HurtTrigger>();
         spikes.Collider = spikes.GetComponent<Collider2D>();
+        // A looping clip whose event pokes the spikes out for 20 steps every 2 seconds.
+        spikes.gameObject.AddComponent<Animator>();
+        ClipEvent.Add(spikes.gameObject, null, null, "Trigger", 1, 20).Length = 2;
 
         // Breakables.
         var crate = Prop("Crate", 71, .4f, "Solid", .8f);

@@ -92,7 +92,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var g in objects) MarkDead(g);
+            // Killed as destroyed objects are, so their OnDisable runs (a dialogue stops, for one).
+            foreach (var g in objects.ToArray()) Kill(g);
             objects.Clear(); comps.Clear(); starts.Clear(); colliders.Clear(); routines.Clear(); destroys.Clear(); touching.Clear();
             pendingScene = null;
             SceneManagement.SceneManager.ActiveScene = null;
