@@ -1,0 +1,15 @@
+// The engine stand-in keeps its state in statics, so the tests run one at a time, and PlayerPrefs
+// go to a temporary file instead of the player's own.
+using System.Runtime.CompilerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class TestSetup
+{
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), $"platformer-tests-{Environment.ProcessId}.prefs"));
+    }
+}
