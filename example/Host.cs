@@ -50,6 +50,8 @@ public static class Host
             SceneManager.Loaded += n => Print("[scene] " + n);
         }
         SceneManager.LoadScene(scene);
+        // The first frame builds the scene, the second runs its Starts (the menu hides its hard button).
+        EngineLoop.RunFrame();
         EngineLoop.RunFrame();
     }
 

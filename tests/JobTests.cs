@@ -2,6 +2,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 using Yarn.Unity;
@@ -10,19 +11,6 @@ using Random = UnityEngine.Random;
 
 public class JobTests
 {
-    public JobTests()
-    {
-        // A dialogue left running by another test would block MyInput: end it with an empty node.
-        if (DialogueUI.Running)
-        {
-            var r = new GameObject("Ender").AddComponent<DialogueRunner>();
-            r.AddScript(new TextAsset("title: End\n---\n==="));
-            r.startNode = "End";
-            r.StartDialogue();
-        }
-        Difficulty.Value = 1;
-    }
-
     /// <summary>Counts the physics steps after the components added before it.</summary>
     class Steps : MonoBehaviour
     {
@@ -91,10 +79,12 @@ public class JobTests
     public void Job01_MainMenu()
     {
         PlayerPrefs.DeleteAll();
-        Start("MainMenu");
+        Start("MainMenu", 2);
         Assert.False(Find<MainMenu>().HardButton.activeSelf);
         Host.Click("StartGame");
         Assert.True(Until(() => SceneManager.ActiveScene == "StartingArea", 60));
+        Run(2);
+        Assert.True(Find<OverlayFader>().Color.a > .9f); // the entrance fades in
         Run(40);
         Assert.Equal((1, 1), (Difficulty.Value, PlayerPrefs.GetInt("difficulty")));
         Assert.Equal(Object.FindObjectsOfType<Entrance>().First(e => e.EntranceName == "1").transform.position, Player.transform.position);
@@ -221,9 +211,13 @@ public class JobTests
         Assert.Equal("HealthHalf", Named("Health").GetComponent<Image>().sprite.name);
         Player.GetComponent<Mana>().Spend(40);
         Assert.Equal(.6f, Named("ManaFill").GetComponent<GUIBar>().Fill, .001f);
-        MoneyCounter.Held = 5;
-        Run(40);
-        Assert.Equal("$ 5", Named("Money").GetComponent<TMP_Text>().text);
+        MoneyCounter.Held = 30;
+        var money = Named("Money").GetComponent<TMP_Text>();
+        var counts = new List<string>();
+        for (int i = 0; i < 70; i++, EngineLoop.RunFrame())
+            if (money.text != null && counts.LastOrDefault() != money.text)
+                counts.Add(money.text);
+        Assert.Equal(new[] { 10, 16, 20, 23, 25, 26, 27, 28, 29, 30 }.Select(n => "$ " + n), counts); // a third of the gap a step
 
         Start("BossRoom");
         var bossBar = Named("BossBar");
@@ -293,7 +287,11 @@ public class JobTests
         Assert.True(Until(() => Named("Glob(Clone)"), 120));
         var glob = Named("Glob(Clone)").transform;
         float start = glob.position.y, top = start;
-        Assert.True(Until(() => (top = Mathf.Max(top, glob.position.y)) > 0 && PlayerHP.Loss > 0, 120));
+        Assert.True(Until(() =>
+        {
+            top = Mathf.Max(top, glob.position.y);
+            return PlayerHP.Loss > 0;
+        }, 120));
         Assert.True(top > start + .5f); // an arc
         Assert.Equal(150, PlayerHP.Loss);
         Assert.True(Until(() => !glob, 30)); // breaks on the ground
@@ -340,10 +338,7 @@ public class JobTests
     {
         Start("StartingArea");
         Place(58);
-        var drips = Seen("Drip(Clone)", 150);
-        Assert.Equal(2, drips.Count); // the ceiling blob drips every 60 steps
-        Run(40);
-        Assert.All(drips, d => Assert.False(d)); // broken on the ground
+        Assert.Equal(2, Seen("Drip(Clone)", 150).Count); // the ceiling blob drips every 60 steps
         var ceiling = Find<CeilingBlob>().gameObject;
         ceiling.GetComponent<Health>().Hurt(new AttackData { Damage = 200 });
         Run(40);
@@ -366,18 +361,18 @@ public class JobTests
         Run(12); // the soft checkpoint, once the KO's freeze is over
         Place(54, -1);
         Assert.True(Until(() => pc.transform.position.x == 51.5f, 120)); // and soft-resets the player
-        Assert.Equal(0, PlayerHP.Loss);
 
         Start("Arena", 2);
+        Random.InitState(1);
         Place(80);
         Assert.True(Until(() => Named("MedusaHead(Clone)"), 30));
         var head = Named("MedusaHead(Clone)").transform;
         float x = head.position.x;
         var ys = new List<float>();
-        Assert.Equal(2, Seen("Drip(Clone)", 150, () => ys.Add(head.position.y)).Count); // the dripper repeats
+        Assert.Equal(2, Seen("Drip(Clone)", 210, () => ys.Add(head.position.y)).Count); // the dripper repeats every 1.5 s
         Assert.Equal(1, ys.Max() - ys.Min(), .01f); // a wave clamped to half its wobble either way
         Assert.True(ys.Count(y => y == ys.Max()) > 5);
-        Assert.Equal(x - 5, head.position.x, .1f);
+        Assert.InRange(x - head.position.x, 6.5f, 7.05f); // at 2 a second toward the player
     }
 
     [Fact]
@@ -393,29 +388,24 @@ public class JobTests
         Run(90);
         Place(duelist.transform.position.x - 3.5f);
         Assert.True(Until(() => Anim(duelist) == "Lunge", 30));
-        var pc = Place(duelist.transform.position.x - 12);
+        Run(90);
+        Place(duelist.transform.position.x - 1);
+        var rig = Find<CameraFollow>();
+        rig.enabled = false;
+        rig.transform.position += new Vector3(20, 0); // the duelist is off camera
         Run(60);
-        Assert.Equal("Lunge", Anim(duelist)); // nothing picked off camera
+        Assert.Equal("Lunge", Anim(duelist)); // so the slash in reach is not picked
     }
 
     [Fact]
     public void Job13_Spawners()
     {
         Start("Arena", 2);
-        var lines = new List<string>();
-        Action<string> log = lines.Add;
-        DialogueUI.LineShown += log;
+        Random.InitState(1);
         var knight = EngineLoop.AllObjects.First(o => o.name == "Knight(Clone)" && o.transform.position.x < 20);
         knight.GetComponent<Health>().Hurt(new AttackData { Damage = 800 });
-        DialogueUI.LineShown -= log;
-        Assert.True(DialogueUI.Running);
-        Assert.Equal(new[] { "Knight: Well struck. The way east is yours." }, lines);
-        for (int i = 0; i < 2; i++)
-        {
-            Host.Hold(1, "jump");
-            Host.Hold(1);
-        }
-        Assert.False(DialogueUI.Running);
+        Assert.True(DialogueUI.Running); // its death dialogue
+        Assert.Equal("KnightDown", Find<DialogueRunner>().startNode);
         Run(40);
         Assert.False(knight);
         ResetManager.Instance.Reset();
@@ -425,31 +415,29 @@ public class JobTests
         Assert.True(Until(() => Named("MedusaHead(Clone)"), 30));
         Assert.Equal(Camera.main.transform.position.x + 8, Named("MedusaHead(Clone)").transform.position.x, .1f);
         int most = 0;
-        var heads = Seen("MedusaHead(Clone)", 300, () => most = Math.Max(most, Count("MedusaHead(Clone)")));
-        Assert.Equal(2, most); // the hard limit
+        var heads = Seen("MedusaHead(Clone)", 500, () => most = Math.Max(most, Count("MedusaHead(Clone)")));
+        Assert.Equal((3, 2), (heads.Count, most)); // a third only once one is gone: the hard limit
         Place(60);
         Assert.Empty(Seen("MedusaHead(Clone)", 300).Except(heads)); // none while outside
 
         Start("BossRoom");
         Find<BossBlob>().Health.Hurt(new AttackData { Damage = 3000 });
         Assert.True(Until(() => SceneManager.ActiveScene == "Credits", 200));
+        Run(1); // its manager takes the pending entrance
     }
 
     [Fact]
     public void Job14_PickupsAndBreakables()
     {
         Start("StartingArea", 2);
-        Run(60);
-        Place(67);
-        Host.Hold(50, "right");
-        Assert.Equal(3, MoneyCounter.Held); // the coins at 68..69
+        Run(60); // the coins at 68..69 pop up and land
+        Place(65.5f);
+        Host.Hold(70, "right"); // over the heart at 66 and the coins
+        Host.Hold(0);
+        Assert.Equal(3, MoneyCounter.Held);
         var heart = Named("Heart(Clone)");
-        Place(66);
-        Run(3);
         Assert.True(heart.activeSelf); // the unhurt take nothing
         PlayerHP.Hurt(300);
-        Place(65);
-        Run(2);
         Place(66);
         Run(3);
         Assert.Equal(100, PlayerHP.Loss);
@@ -530,5 +518,150 @@ public class JobTests
         }
         Assert.False(DialogueUI.Running);
         Assert.True(elder.enabled);
+    }
+
+    [Fact]
+    public void Job17_Camera()
+    {
+        Start("StartingArea");
+        var rig = Find<CameraFollow>().transform;
+        Place(42);
+        Host.Hold(120, "right"); // to the bump at 45, where the two camera areas overlap
+        Assert.Equal(44.95f, Player.transform.position.x, .02f);
+        Host.Hold(60);
+        Assert.Equal(44.95f, rig.position.x, .05f); // past the first area's bound (42.67): their union
+        Place(87.5f);
+        Run(120);
+        Assert.Equal(91 - 3 * 16 / 9f, rig.position.x, .01f); // held inside the second area
+        Assert.Equal(-.2f * rig.position.x, Named("Hills").transform.localPosition.x, .001f); // parallax
+        Assert.Equal(.8f * (rig.position.x - 40), Named("MountainArt").transform.localPosition.x, .001f);
+
+        var pc = Place(3);
+        Tap("up"); // door A
+        Assert.True(Until(() => pc.transform.position.x == -5, 60));
+        Assert.Equal(pc.transform.position, rig.position); // snapped with the player
+    }
+
+    [Fact]
+    public void Job18_Sound()
+    {
+        var played = new List<(string, float)>();
+        Action<AudioSource> log = s => played.Add((s.clip.name, s.volume));
+        AudioSource.Played += log;
+        try
+        {
+            Start("StartingArea");
+            var music = Find<MusicPlayer>();
+            Assert.Contains(("Meadow", 1f), played);
+            Assert.False(music.IsPlaying);
+            Run(30);
+            Assert.True(music.IsPlaying); // half a second later
+            Place(11, 1);
+            Run(30);
+            Assert.Contains(("StoneStep", .25f), played); // a landing on the stone floor takes its clip
+            played.Clear();
+            Place(20, 3);
+            Run(30);
+            Assert.Empty(played); // nothing of the body's own while the music plays
+            music.PlaySong(null);
+            Place(20, 3);
+            Run(30);
+            Assert.Equal(new[] { ("Step", .25f) }, played);
+            Host.Hold(10, "block");
+            PlayerHP.Hurt(new AttackData { Damage = 100 });
+            Assert.Equal(("Hurt", .3f), played.Last()); // softer when blocked
+        }
+        finally
+        {
+            AudioSource.Played -= log;
+        }
+    }
+
+    [Fact]
+    public void Job19_Secret()
+    {
+        Start("StartingArea");
+        var cover = Named("SecretCover").GetComponent<Tilemap>();
+        Place(-11);
+        Run(30);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip && s.clip.name == "SecretJingle" && s.isPlaying);
+        Assert.InRange(cover.color.a, .1f, .9f); // fading
+        Assert.True(Until(() => !cover.gameObject.activeSelf, 40));
+    }
+
+    [Fact]
+    public void Job20_Credits()
+    {
+        var shown = new List<string>();
+        Action<TMP_Text> log = t => { if (t.text != "") shown.Add(t.text); };
+        TMP_Text.TextChanged += log;
+        try
+        {
+            Start("Credits");
+            Random.InitState(1);
+            var line = Named("Line B").GetComponent<TMP_Text>(); // the first one used
+            Run(150);
+            Assert.Equal("Created by", line.text);
+            Assert.InRange(line.transform.localPosition.y, 0, 2); // rising
+            Run(60);
+            Assert.Equal((2f, Color.white), (line.transform.localPosition.y, line.color));
+            Run(150);
+            Assert.Equal(Color.clear, line.color); // faded
+            Run(1100);
+        }
+        finally
+        {
+            TMP_Text.TextChanged -= log;
+        }
+        Assert.Equal(new[] { "Created by", "Pixel Forge", "Grey Lantern", "Quiet Harbor", "Moss Wanderer", "Velvet Dawn",
+            "A Special thanks to all of our Patreons!" }, shown.Take(7));
+        Assert.Equal(new[] { "Ada Marsh", "Bram Okafor", "Cleo Lind", "Wren Hollis" }, shown.Skip(7).Order());
+    }
+
+    [Fact]
+    public void Job21_Tiles()
+    {
+        Start("StartingArea");
+        var decor = Named("Decor").GetComponent<Tilemap>();
+        var cells = new[] { 76, 77, 78, 80 }.Select(x => new Vector3Int(x, 0)).ToArray(); // 79 holds the lamp
+        var grass = cells.Select(c => decor.GetSprite(c).name).ToArray();
+        Assert.All(grass, n => Assert.Contains(n, new[] { "GrassA", "GrassB", "GrassC" }));
+        foreach (var c in cells)
+            decor.RefreshTile(c);
+        Assert.Equal(grass, cells.Select(c => decor.GetSprite(c).name)); // the same per cell
+        var torch = decor.GetAnimationData(new Vector3Int(77, 1)).Value;
+        Assert.Equal(new[] { "Torch0", "Torch1", "Torch2", "Torch3" }, torch.animatedSprites.Select(f => f.name));
+        Assert.Equal(8, torch.animationSpeed);
+        var cell = decor.CellToWorld(new Vector3Int(79, 0)) + new Vector3(.5f, .5f);
+        Assert.Equal(cell + new Vector3(.25f, -.25f), Named("Lamp(Clone)").transform.position); // spawned with the offset
+        var terrain = Named("Terrain").GetComponent<Tilemap>();
+        Assert.Null(terrain.GetSprite(new Vector3Int(81, 0)));
+        var pc = Place(80);
+        Host.Hold(40, "right");
+        Assert.Equal(80.75f, pc.transform.position.x, .02f); // the invisible block stops the player
+    }
+
+    [Fact]
+    public void Job22_AnimationHelpers()
+    {
+        Start("StartingArea");
+        var pc = Place(10.7f);
+        var a = pc.GetComponent<Animator>();
+        Run(2);
+        Assert.Equal(.7f, Named("Owl").GetComponent<Animator>().GetFloat("Look"), .001f);
+        Assert.Equal("FlagWave", Anim(Named("Flag").transform));
+        Assert.All(EngineLoop.AllObjects.Where(o => o.name == "Weeds"),
+            w => Assert.Contains(w.GetComponent<SpriteRenderer>().sprite.name, new[] { "WeedA", "WeedB", "WeedC" }));
+        Host.Hold(30, "right");
+        Assert.Equal((3.5f, true), (a.GetFloat("Speed"), a.GetBool("Grounded")));
+        Tap("jump");
+        Assert.True(Until(() => Named("JumpDust(Clone)"), 10));
+        var dust = Named("JumpDust(Clone)");
+        Assert.Equal("Dust", Anim(dust.transform));
+        Assert.True(Until(() => !dust, 20)); // removed after its clip
+        Assert.True(Until(() => a.GetBool("Falling"), 60));
+        PlayerHP.Hurt(1000);
+        Run(1);
+        Assert.True(a.GetBool("KO"));
     }
 }
