@@ -1,4 +1,8 @@
 // The engine's part: applies the project settings, registers the scenes, runs the loop on typed input and prints what happens.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,8 @@
 // One test per job of JOBS.md, each driven through the start's own scenes and host as the program runs them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

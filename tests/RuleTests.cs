@@ -1,4 +1,7 @@
 // The rules the jobs rest on, each driven through the real components on the stand-in engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;

@@ -1,5 +1,7 @@
 // The engine stand-in keeps its state in statics, so the tests run one at a time, and PlayerPrefs
 // go to a temporary file instead of the player's own.
+using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using Xunit;
 

@@ -67,7 +67,7 @@ public static class StartingAreaScene
     {
         var d = new Vector2(x1 - x0, y1 - y0);
         var n = new Vector2(-d.y, d.x).normalized * thickness / 2;
-        return Box(name, layer, (x0 + x1) / 2 - n.x, (y0 + y1) / 2 - n.y, d.magnitude, thickness, MathF.Atan2(d.y, d.x) * Mathf.Rad2Deg);
+        return Box(name, layer, (x0 + x1) / 2 - n.x, (y0 + y1) / 2 - n.y, d.magnitude, thickness, System.MathF.Atan2(d.y, d.x) * Mathf.Rad2Deg);
     }
 
     static T Trigger<T>(string name, string layer, float x, float y, float w = 1, float h = 1) where T : Component

@@ -1,4 +1,5 @@
 // Stand-in for TextMesh Pro: text components that keep their text and colour and report text changes.
+using System;
 using UnityEngine;
 
 namespace TMPro

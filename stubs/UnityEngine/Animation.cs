@@ -1,4 +1,5 @@
 // Stand-in for Unity's Animator, AnimationClip and the Playables API: keeps parameters and the state played, animates nothing.
+using System.Collections.Generic;
 namespace UnityEngine
 {
     public class Animator : Behaviour

@@ -1,4 +1,6 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (message lifecycle) and coroutine yields.
+using System;
+using System.Collections.Generic;
 using System.Collections;
 using System.Reflection;
 

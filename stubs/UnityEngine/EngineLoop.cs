@@ -1,4 +1,7 @@
 // Stand-in for Unity's player loop: time, message dispatch, coroutines, destroys and scene loads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 using System.Reflection;
 

@@ -1,4 +1,7 @@
 // Stand-in for UnityEngine.GameObject: components, activation and prefab assets.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace UnityEngine
 {
     public class GameObject : Object

@@ -1,4 +1,8 @@
 // Stand-in for Unity's Input, PlayerPrefs, Application, Debug, assets, Gizmos and inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
 namespace UnityEngine
 {
     public static class Input

@@ -1,4 +1,7 @@
 // Stand-in for UnityEngine.Object: destroyed objects equal null; Destroy, Instantiate, FindObjectOfType.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 using System.Reflection;
 

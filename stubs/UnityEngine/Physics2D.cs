@@ -1,4 +1,7 @@
 // Stand-in for Unity's 2D physics: box colliders placed by their transforms, exact casts and trigger pairs; no forces.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }

@@ -1,4 +1,6 @@
 // Stand-in for Unity's Tilemap: stores tiles by cell, asks them for their data and spawns their objects; draws nothing.
+using System.Collections.Generic;
+using System.Linq;
 namespace UnityEngine.Tilemaps
 {
     public enum TileFlags { None = 0, LockTransform = 2 }

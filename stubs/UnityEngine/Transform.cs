@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.Transform: hierarchy and local/world placement.
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 
 namespace UnityEngine

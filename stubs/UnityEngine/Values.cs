@@ -1,4 +1,7 @@
 // Stand-in for Unity's value types (vectors, quaternion, colour, matrix, bounds) and Mathf/Random.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 
 namespace UnityEngine

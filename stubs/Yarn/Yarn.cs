@@ -1,4 +1,6 @@
 // Stand-in for Yarn Spinner: runs the nodes of yarn text a line at a time, each shown through DialogueUI and advanced by Jump or Fire1.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // Global, as MyInput reaches it with no using of Yarn.Unity; code that uses Yarn.Unity finds it too.
