@@ -155,6 +155,9 @@ public static class Kit
         boss.display = Display("BossBar", boss.transform, null);
         boss.display.gameObject.SetActive(false);
 
+        // Made before the ResetManager, so the player is at the entrance when its Start takes the respawn point.
+        Add<SceneTransitionManager>("SceneTransitionManager");
+        Add<OverlayFader>("OverlayFader");
         Add<ResetManager>("ResetManager").Player = p.transform;
         var souls = Add<DarkSouls>("DarkSouls");
         souls.Player = health;
@@ -182,8 +185,6 @@ public static class Kit
         bubbler.Text = Add<TextMeshPro>("Bubble", bubbler.transform);
         Add<DialogueRunner>("DialogueRunner");
         Add<LocalTransition>("LocalTransition");
-        Add<SceneTransitionManager>("SceneTransitionManager");
-        Add<OverlayFader>("OverlayFader");
         return p;
     }
 }

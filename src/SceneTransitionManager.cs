@@ -62,9 +62,6 @@ public class SceneTransitionManager : MonoBehaviour
             player.transform.position = entrance.transform.position;
             player.HMomentum = 0;
             player.VMomentum = 0;
-            // The entrance is where a reset brings the player back, whichever Start runs first.
-            if (ResetManager.Instance)
-                ResetManager.Instance.RespawnPoint = player.transform.position;
         }
         FindObjectOfType<CameraFollow>()?.Snap();
 

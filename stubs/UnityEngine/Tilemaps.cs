@@ -125,12 +125,6 @@ namespace UnityEngine.Tilemaps
             cell.tile.StartUp(position, Wrapper, cell.spawned);
         }
 
-        public void RefreshAllTiles()
-        {
-            foreach (var position in cells.Keys.ToList())
-                RefreshTile(position);
-        }
-
         public TileBase GetTile(Vector3Int position) => cells.TryGetValue(position, out var cell) ? cell.tile : null;
         public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
         public Sprite GetSprite(Vector3Int position) => cells.TryGetValue(position, out var cell) ? cell.data.sprite : null;
