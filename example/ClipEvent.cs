@@ -2,7 +2,8 @@
  * The host's stand-in for an animation clip's event, since the engine stand-in plays no clips. When
  * the Animator's Trigger starts the clip (or, with no Trigger, every Length seconds as a looping clip
  * does), Function is called on this object's scripts At seconds in, with Argument if it takes one.
- * A "Speed" float on the Animator plays the clip faster.
+ * A "Speed" float on the Animator plays the clip faster. A looping clip with While plays only while its
+ * state's condition holds, from its start each time the state is entered.
  */
 using System.Collections;
 using System.Linq;
@@ -13,12 +14,15 @@ public class ClipEvent : MonoBehaviour
     public string Trigger, Clip, Function;
     public float At, Length = 1;
     public int Argument;
+    public System.Func<Animator, bool> While;
     float loop;
 
     void Update()
     {
         var a = GetComponent<Animator>();
-        if (string.IsNullOrEmpty(Trigger) ? (loop -= Time.deltaTime) <= 0 : a.GetTrigger(Trigger))
+        if (string.IsNullOrEmpty(Trigger) && While != null && !While(a))
+            loop = 0;
+        else if (string.IsNullOrEmpty(Trigger) ? (loop -= Time.deltaTime) <= 0 : a.GetTrigger(Trigger))
         {
             if (string.IsNullOrEmpty(Trigger)) loop += Length;
             else a.ResetTrigger(Trigger);

@@ -192,10 +192,6 @@ public static class Enemies
     public static GameObject Boss()
     {
         var b = Body<BossBlob>("BossBlob", 1, 3000, 3);
-        // The body box leaves the feet clear, where the charge drops its spikes.
-        var body = b.GetComponent<BoxCollider2D>();
-        body.size = new Vector2(2, 1.5f);
-        body.offset = new Vector2(0, .25f);
         b.gameObject.AddComponent<BossEnemy>();
         b.TopTentacle = Tentacle(b, "TopTentacle", .8f);
         b.BottomTentacle = Tentacle(b, "BottomTentacle", -.4f);
@@ -205,7 +201,8 @@ public static class Enemies
         b.Flailing = Passive(b.gameObject, 200, 3, false);
         b.Flailing.Collider = Hitbox(b, "Flail", 0, .2f, 3.4f, 1.8f);
         var spike = GameObject.Prefab("Spike");
-        spike.layer = LayerMask.NameToLayer("Hitbox");
+        // Dropped under the boss's own body: its layer meets no enemy.
+        spike.layer = LayerMask.NameToLayer("EnemyHitbox");
         spike.AddComponent<SpriteRenderer>().sprite = Kit.Sprite("Spike");
         Box(spike, .5f, .4f, true, .2f);
         Passive(spike, 150, 2);

@@ -6,6 +6,8 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.Tilemaps;
+using UnityEngine.UI;
 using Yarn.Unity;
 using Object = UnityEngine.Object;
 using static System.Reflection.BindingFlags;
@@ -110,9 +112,20 @@ public static class Host
         var cam = Camera.main.transform.position;
         var hp = pc.GetComponent<Health>();
         var mana = pc.GetComponent<Mana>();
+        // The HUD as it is drawn: each shown portrait and bar.
+        string hud = "";
+        foreach (var o in EngineLoop.AllObjects.Where(o => o.activeInHierarchy))
+        {
+            var image = o.GetComponent<Image>();
+            if (image && image.sprite)
+                hud += " portrait " + image.sprite.name;
+            var bar = o.GetComponent<GUIBar>();
+            if (bar)
+                hud += $" {o.name} {bar.Fill:0.00}";
+        }
         return s + $" pos ({p.x:0.00},{p.y:0.00}) mom ({pc.HMomentum:0.00},{pc.VMomentum:0.00}) {(pc.Grounded ? "grounded" : "air")}"
             + $"{(pc.LedgeGrabDuration > 0 ? " ledge" : "")}{(pc.OnStairs ? " stairs" : "")}{(pc.Sliding ? " sliding" : "")}"
-            + $" {(pc.FaceRight ? "R" : "L")} HP {hp.HPLeft}/{hp.MaxHP} mana {mana.Left}/{mana.Max} money {MoneyCounter.Held} cam ({cam.x:0.0},{cam.y:0.0})" + (pc.GetComponent<Animator>().State is string a ? " anim " + a : "");
+            + $" {(pc.FaceRight ? "R" : "L")} HP {hp.HPLeft}/{hp.MaxHP} mana {mana.Left}/{mana.Max} money {MoneyCounter.Held} cam ({cam.x:0.00},{cam.y:0.00}) hud{hud}" + (pc.GetComponent<Animator>().State is string a ? " anim " + a : "");
     }
 
     public static string Look()
@@ -132,7 +145,18 @@ public static class Host
                 return $"  {o.name} ({p.x:0.00},{p.y:0.00})" + (hp ? $" HP {hp.HPLeft}/{hp.MaxHP}" : "") + (an && an.State != null ? " " + an.State : "")
                     + (sr && sr.sprite && !o.name.StartsWith(sr.sprite.name) ? " sprite " + sr.sprite.name : "");
             });
-        return string.Join("\n", lines.Prepend($"near ({at.x:0.00},{at.y:0.00}):"));
+        // The cells of each shown tilemap within 2 units: the sprite drawn (an animated tile's current frame), turned or not.
+        var tiles = Object.FindObjectsOfType<Tilemap>().SelectMany(map => map.cellBounds.allPositionsWithin
+            .Where(c => map.GetTile(c) && Vector2.Distance(map.CellToWorld(c), at) <= 2)
+            .Select(c =>
+            {
+                var an = map.GetAnimationData(c);
+                var frames = an?.animatedSprites;
+                var sprite = frames?.Length > 0 ? frames[(int)((Time.time + an.Value.animationStartTime) * an.Value.animationSpeed) % frames.Length] : map.GetSprite(c);
+                return $"  {map.name} cell ({c.x},{c.y}) {(sprite ? sprite.name : "no sprite")}"
+                    + (map.GetTransformMatrix(c).rotation != Quaternion.identity ? " mirrored" : "") + (map.color.a < 1 ? $" alpha {map.color.a:0.00}" : "");
+            }));
+        return string.Join("\n", lines.Concat(tiles).Prepend($"near ({at.x:0.00},{at.y:0.00}):"));
     }
 
     public static void Run(TextReader input)

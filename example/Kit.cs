@@ -134,6 +134,10 @@ public static class Kit
         var sounds = p.AddComponent<Sounds>();
         sounds.StepSound = Clip("Step", .1f);
         sounds.HurtSound = Clip("Hurt", .3f);
+        // The run clip's event: a footstep every 0.3 s while the animator runs (grounded, with speed).
+        var run = ClipEvent.Add(p, null, null, "Step", 0, 1);
+        run.Length = .3f;
+        run.While = a => a.GetBool("Grounded") && a.GetFloat("Speed") > .1f;
         p.AddComponent<MyInput>();
         p.SetActive(true);
 
@@ -179,7 +183,8 @@ public static class Kit
         hits.Low = Effect("HitLow", Anim("HitLow", .25f));
         hits.SRK = Effect("HitSRK", Anim("HitSRK", .4f));
 
-        Add<MusicPlayer>("Music");
+        // The scene's music source loops, as the scene's AudioSource is set.
+        Add<MusicPlayer>("Music").GetComponent<AudioSource>().loop = true;
         Add<MusicTheme>("Theme").clip = theme;
         var bubbler = Add<SpeechBubbler>("SpeechBubbler");
         bubbler.Text = Add<TextMeshPro>("Bubble", bubbler.transform);

@@ -1,4 +1,4 @@
-// One test per job of JOBS.md, each driven through the start's own scenes and host as the program runs them.
+// One test per job the game offers (README's table names where each one is), each driven through the start's own scenes and host as the program runs them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -323,11 +323,16 @@ public class JobTests
         Random.InitState(1);
         var boss = Find<BossBlob>();
         Assert.True(Until(() => Count("Spit(Clone)") == 3, 150)); // a volley of 1 + difficulty
-        boss.Health.Hurt(new AttackData { Damage = 1800 });
+        Place(boss.transform.position.x - 1.5f);
+        Tap("attack");
+        Assert.True(Until(() => boss.Health.Loss > 0, 10)); // a grounded jab lands
+        Random.InitState(1);
+        boss.Health.Hurt(new AttackData { Damage = 1800 - boss.Health.Loss });
         Assert.True(boss.GetComponent<Animator>().GetTrigger("Flinch"));
         Place(boss.transform.position.x - 2);
         Assert.True(Until(() => Named("Spike(Clone)"), 200)); // hard mode's charge drops spikes
         Assert.True(Until(() => boss.GetComponent<Animator>().GetTrigger("Exit"), 300));
+        Assert.Equal(1800, boss.Health.Loss); // its own spikes never hurt it
         Place(boss.transform.position.x + 2);
         Assert.True(Until(() => boss.Flailing.Active, 400)); // the special under half health
         Assert.True(Until(() => boss.TopTentacle.State == "Strike" || boss.BottomTentacle.State == "Strike", 60));
@@ -564,6 +569,11 @@ public class JobTests
             Run(30);
             Assert.Contains(("StoneStep", .25f), played); // a landing on the stone floor takes its clip
             played.Clear();
+            Place(8.5f);
+            Host.Hold(40, "right");
+            Host.Hold(0);
+            Assert.Equal(3, played.Count(p => p == ("StoneStep", 1f))); // running: a step every 0.3 s
+            played.Clear();
             Place(20, 3);
             Run(30);
             Assert.Empty(played); // nothing of the body's own while the music plays
@@ -636,9 +646,9 @@ public class JobTests
         var torch = decor.GetAnimationData(new Vector3Int(77, 1)).Value;
         Assert.Equal(new[] { "Torch0", "Torch1", "Torch2", "Torch3" }, torch.animatedSprites.Select(f => f.name));
         Assert.Equal(8, torch.animationSpeed);
-        var cell = decor.CellToWorld(new Vector3Int(79, 0)) + new Vector3(.5f, .5f);
-        Assert.Equal(cell + new Vector3(.25f, -.25f), Named("Lamp(Clone)").transform.position); // spawned with the offset
+        Assert.Equal(new Vector3(79.75f, .25f), Named("Lamp(Clone)").transform.position); // in its cell (79..80), with the offset
         var terrain = Named("Terrain").GetComponent<Tilemap>();
+        Assert.Equal("RockTop", terrain.GetSprite(new Vector3Int(0, -1)).name); // picked in the finished map
         Assert.Null(terrain.GetSprite(new Vector3Int(81, 0)));
         var pc = Place(80);
         Host.Hold(40, "right");

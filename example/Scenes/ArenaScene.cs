@@ -1,7 +1,7 @@
 // Arena. Map (flat ground, top at y = 0; x ranges):
 //   (the axe is unlocked here) x < 0 wall | 0-0.8 trigger back to StartingArea "2" | 2 entrance "1" (from StartingArea)
-//   16 Knight (spawner; death dialogue KnightDown, drops) | 19-22 semisolid platform at y 1.6
-//   32 Otyugh (spawner, drops) | 44.5-46.5 semisolid platform at y 1.6
+//   16 Knight (spawner; death dialogue KnightDown, drops) | 19-22 semisolid platform at y 1 (a jump lands on it)
+//   32 Otyugh (spawner, drops) | 44.5-46.5 semisolid platform at y 1
 //   48 Duelist, the data-driven enemy (spawner, drops)
 //   58 Knight on hard mode only | 64 soft checkpoint | 66-69 pit, SoftReset at its bottom
 //   72-92 AreaEnemy zone: medusa heads come from the camera's right side
@@ -34,8 +34,8 @@ Knight: Mind the pit, and what flies above it.
         Kit.Box("PitFloor", "Solid", 67.5f, -5, 3, 2);
         Kit.Box("WallLeft", "Solid", -1, 4, 2, 12);
         Kit.Box("WallRight", "Solid", 111, 4, 2, 12);
-        Kit.Box("Platform", "Semisolid", 20.5f, 1.45f, 3, .3f);
-        Kit.Box("Platform", "Semisolid", 45.5f, 1.45f, 2, .3f);
+        Kit.Box("Platform", "Semisolid", 20.5f, .85f, 3, .3f);
+        Kit.Box("Platform", "Semisolid", 45.5f, .85f, 2, .3f);
         Kit.Box("Pit", "Default", 67.5f, -3.5f, 3, 1, 0, true).AddComponent<SoftReset>().Sound = Kit.Clip("splash", .5f);
         Kit.Box("SoftCheckpoint", "Pickups", 64, 1, 1, 3, 0, true).AddComponent<SoftCheckpoint>();
 

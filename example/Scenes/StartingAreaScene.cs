@@ -157,6 +157,8 @@ public static class StartingAreaScene
         var invisible = Asset<PlaceholderTile>("Invisible");
         invisible.EditorGFX = Sprite("InvisibleGizmo");
         Paint(terrain, invisible, 81, 0, 81, 0);
+        // Painting grows the map's bounds; the saved scene holds what each cell picks in the finished map.
+        terrain.RefreshAllTiles();
         Collide(terrain, "Solid");
 
         var plank = Asset<Tile>("Plank");
@@ -183,6 +185,7 @@ public static class StartingAreaScene
 
         var cover = Map("SecretCover");
         var dark = Asset<Tile>("Dark");
+        dark.sprite = Sprite("Dark");
         dark.colliderType = Tile.ColliderType.None;
         Paint(cover, dark, -15, 0, -4, 3);
 

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: text components that keep their text and colour and report text changes.
+// Stand-in for TextMesh Pro: text components that keep their text and colour and report every text set.
 using System;
 using UnityEngine;
 
@@ -16,8 +16,6 @@ namespace TMPro
             get => m_text;
             set
             {
-                if (value == m_text)
-                    return;
                 m_text = value;
                 TextChanged?.Invoke(this);
             }

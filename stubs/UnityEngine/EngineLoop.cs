@@ -19,7 +19,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
     }
 
-    // Stub extra: drives the game the way Unity's player loop does (see CONTRACT.md).
+    // Stub extra: drives the game the way Unity's player loop does (the host calls RunFrame once a frame).
     public static class EngineLoop
     {
         internal const int Awake = 0, OnEnable = 1, Start = 2, FixedUpdate = 3, Update = 4, OnDisable = 5, OnTriggerEnter2D = 6, OnTriggerExit2D = 7;

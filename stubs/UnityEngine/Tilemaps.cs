@@ -1,4 +1,5 @@
 // Stand-in for Unity's Tilemap: stores tiles by cell, asks them for their data and spawns their objects; draws nothing.
+// A tile's object stands at CellToWorld: the tile anchor is the cell origin, as on the host's maps.
 using System.Collections.Generic;
 using System.Linq;
 namespace UnityEngine.Tilemaps
@@ -119,10 +120,16 @@ namespace UnityEngine.Tilemaps
             cell.spawned = null;
             if (data.gameObject)
             {
-                cell.spawned = Instantiate(data.gameObject, CellToWorld(position) + new Vector3(.5f, .5f, 0), data.transform.rotation);
+                cell.spawned = Instantiate(data.gameObject, CellToWorld(position), data.transform.rotation);
                 cell.spawned.transform.SetParent(transform);
             }
             cell.tile.StartUp(position, Wrapper, cell.spawned);
+        }
+
+        public void RefreshAllTiles()
+        {
+            foreach (var position in cells.Keys.ToList())
+                RefreshTile(position);
         }
 
         public TileBase GetTile(Vector3Int position) => cells.TryGetValue(position, out var cell) ? cell.tile : null;

@@ -210,9 +210,12 @@ namespace UnityEngine
 
         static readonly int[] perm = Shuffled();
         static int[] Shuffled() { var r = new System.Random(7); var p = Enumerable.Range(0, 256).OrderBy(_ => r.Next()).ToArray(); return p.Concat(p).ToArray(); }
-        // Gradient noise on a unit grid, scaled into 0..1 (0.5 on the grid points).
+        // Gradient noise on a unit grid, scaled into 0..1 (0.5 on the grid points). The grid is shifted off whole
+        // numbers, so samples taken at whole numbers still vary.
         public static float PerlinNoise(float x, float y)
         {
+            x += .37f;
+            y += .61f;
             int xi = (int)MathF.Floor(x) & 255, yi = (int)MathF.Floor(y) & 255;
             float xf = x - MathF.Floor(x), yf = y - MathF.Floor(y);
             float Grad(int h, float dx, float dy) => ((h & 1) == 0 ? dx : -dx) + ((h & 2) == 0 ? dy : -dy);
