@@ -326,7 +326,7 @@ public class JobTests
         Place(boss.transform.position.x - 1.5f);
         Tap("attack");
         Assert.True(Until(() => boss.Health.Loss > 0, 10)); // a grounded jab lands
-        Random.InitState(1);
+        Random.InitState(1); // the jab's flinch took other draws: the same seed brings the charge as before
         boss.Health.Hurt(new AttackData { Damage = 1800 - boss.Health.Loss });
         Assert.True(boss.GetComponent<Animator>().GetTrigger("Flinch"));
         Place(boss.transform.position.x - 2);
