@@ -373,7 +373,7 @@ public class AttackController : MonoBehaviour, IControllable {
     /// <summary>
     /// Holds a block while the button is held and the character stays grounded, unflinching and not
     /// KO. An attack press during the block leaves it for CounterAttack if the counter window is
-    /// open, otherwise for NeutralAttack.
+    /// open and that slot is set, otherwise for NeutralAttack.
     /// </summary>
     IEnumerator BlockState() {
         Animator.SetBool("Blocking", true);
@@ -401,16 +401,18 @@ public class AttackController : MonoBehaviour, IControllable {
                 if (!pc.SlipperyGround)
                     pc.HMomentum *= .93f;
             }
-            if (CanCounter && InputToken.Attack) {
+            if (CounterAttack != null && CanCounter && InputToken.Attack) {
                 Animator.SetBool("Blocking", false);
                 Animator.ResetTrigger("StartBlock");
                 Blocking = false;
+                InputToken.ClearAttack();
                 yield return PlayAttack(CounterAttack);
                 break;
             } else if (InputToken.Attack) {
                 Animator.SetBool("Blocking", false);
                 Animator.ResetTrigger("StartBlock");
                 Blocking = false;
+                InputToken.ClearAttack();
                 yield return PlayAttack(NeutralAttack);
                 break;
             }

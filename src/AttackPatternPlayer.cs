@@ -182,6 +182,8 @@ public class AttackPatternPlayer : MonoBehaviour
                         yield return Play(attackPattern.NeutralCancel);
                         i = frameData.duration;
                     }
+                    // Once a follow-up has run, the remaining components must not chain it again.
+                    if (i == frameData.duration) break;
                 }
 
                 if (damageDone && InputToken.Jump && attackPattern.jumpCancel && i > frameData.cancelFrame)

@@ -273,8 +273,8 @@ public class Blob : MobileEnemy
         EnterState(S_Flinching);
         Animator.SetTrigger("Flinch");
         Animator.ResetTrigger("QuickAttack");
-        // Grounded shows as false only when the knockback leaves no upward momentum.
-        Animator.SetBool("Grounded", VMomentum > 0);
+        // Grounded shows as false only when the knockback gives upward momentum.
+        Animator.SetBool("Grounded", VMomentum <= 0);
         Animator.SetBool("KO", KO);
         if (KO)
         {

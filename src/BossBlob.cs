@@ -95,7 +95,7 @@ public class BossBlob : MobileEnemy
         {
             HMomentum = Aggro * -1f;
         }
-        else if (HMomentum < 0.1f)
+        else if (HMomentum < -0.1f)
         {
             HMomentum = Aggro;
         }

@@ -11,7 +11,7 @@ public class Coin : Mobile
         float Scale = Random.value * 0.4f + 0.8f;
         // Scale lies in 0.8–1.2, and smaller coins launch higher, e.g. Scale 0.8 gives VMomentum
         // 6.25.
-        HMomentum = 0.7f - Random.value * 1.4f * Scale;
+        HMomentum = (0.7f - Random.value * 1.4f) * Scale;
         VMomentum = 5 / Scale;
 
         base.Start();

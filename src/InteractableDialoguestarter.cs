@@ -25,7 +25,7 @@ public class InteractableDialoguestarter : Interactable
         {
             // Also checks Unity's destroyed state, since the object may be gone before the
             // dialogue ends.
-            if (gameObject != null && gameObject) GetComponent<Collider2D>().enabled = true;
+            if (this) GetComponent<Collider2D>().enabled = true;
         };
     }
 }

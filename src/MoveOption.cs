@@ -27,7 +27,7 @@ public class MoveOption : ScriptableObject
         {
             // Shifts the test by a random fraction of the target's momentum times anticipation,
             // roughly guessing where it is heading.
-            diff += new Vector2(target.HMomentum, target.VMomentum) * UnityEngine.Random.value * anticipation;
+            diff -= new Vector2(target.HMomentum, target.VMomentum) * UnityEngine.Random.value * anticipation;
         }
 
         return diff.y < maxy && diff.y > miny && diff.sqrMagnitude < reach * reach;

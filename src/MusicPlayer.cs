@@ -31,11 +31,12 @@ public class MusicPlayer : MonoBehaviour
 
     public void PlaySong(AudioClip clip)
     {
-        // A null clip stops playback; the same clip keeps playing, and a new one starts after half
-        // a second.
+        // A null clip stops playback and forgets the clip; the same clip keeps playing, and a new
+        // one starts after half a second.
         if (clip == null)
         {
             source.Stop();
+            source.clip = null;
             return;
         }
         if (clip != source.clip)

@@ -26,7 +26,7 @@ public class Otyugh : MobileEnemy
             return;
         // Any hit outside a counter starts or restarts the block, which leads into the
         // counterattack after 45 ticks.
-        if (State != S_SuperArmor && State != S_Block)
+        if (State != S_SuperArmor)
             EnterState(S_Block);
         if (State != S_SuperArmor)
             Animator.SetTrigger("Block");

@@ -151,6 +151,7 @@ public class PlatformingController : Mobile, IControllable
                 if (vertical < -0.5f && LedgeGrabDuration < 1.12f)
                 {
                     Drop();
+                    return;
                 }
             }
             else if (LedgeGrabDuration > 0.7f)
@@ -165,6 +166,7 @@ public class PlatformingController : Mobile, IControllable
                 else if (vertical < -0.7f)
                 {
                     Drop();
+                    return;
                 }
                 else
                 {

@@ -142,6 +142,12 @@ public class JobTests
         Run(30);
         Assert.True(pc.LedgeGrabDuration > 0);
         Assert.Equal(new Vector3(18, 2), pc.transform.position); // the marker LedgeGeneration put at the block's corner
+        Host.Hold(2, "down");
+        Assert.Equal(17.625f, pc.transform.position.x, .01f); // a drop steps back and down, unlike a climb
+        Assert.True(pc.transform.position.y < 1.7f);
+        Host.Hold(30);
+        Host.Hold(3, "right", "jump");
+        Run(30);
         Host.Hold(20, "up");
         Assert.True(pc.LedgeGrabDuration <= 0);
         Assert.True(pc.Grounded);
@@ -166,6 +172,12 @@ public class JobTests
         Assert.Equal(1, Count("HitSmall(Clone)"));
         Assert.True(Find<ScreenShake>().Trauma > 0);
         Run(40);
+        Host.Hold(10, "block");
+        Host.Hold(3, "block", "attack"); // one press from a block is one jab, even when it lands
+        Host.Hold(0);
+        Assert.Equal("Jab", Anim(pc));
+        Assert.False(Until(() => Anim(pc) == "Kick", 40));
+        Assert.False(crate);
         Host.Hold(3, "down", "attack");
         Assert.Equal("Sweep", Anim(pc));
         Run(40);
@@ -304,7 +316,10 @@ public class JobTests
         var pc = Place(oty.transform.position.x - .9f);
         Host.Hold(3, "attack");
         Assert.True(Until(() => oty.GetComponent<Animator>().GetTrigger("Block"), 20));
-        Assert.True(Until(() => oty.GetComponent<Animator>().GetTrigger("Counter"), 70));
+        Run(30);
+        oty.Health.Hurt(new AttackData { Damage = 10 }); // a new hit restarts the block's 45 steps
+        Assert.False(Until(() => oty.GetComponent<Animator>().GetTrigger("Counter"), 50));
+        Assert.True(Until(() => oty.GetComponent<Animator>().GetTrigger("Counter"), 10));
         int before = PlayerHP.Loss;
         Assert.True(Until(() => PlayerHP.Loss > before, 60));
         Assert.Equal(250, PlayerHP.Loss - before);
@@ -584,6 +599,8 @@ public class JobTests
             Host.Hold(10, "block");
             PlayerHP.Hurt(new AttackData { Damage = 100 });
             Assert.Equal(("Hurt", .3f), played.Last()); // softer when blocked
+            music.PlaySong(Find<MusicTheme>().clip); // the theme asked for again after a stop
+            Assert.True(Until(() => music.IsPlaying, 60));
         }
         finally
         {

@@ -210,10 +210,12 @@ public class RuleTests
     [InlineData(12, 0, 20, "Counter")]
     [InlineData(30, 0, 33, "Jab")]
     [InlineData(3, 40, 5, "Jab")]
-    public void BlockedHit_DividedByBlockAge_AndParryOpensCounter(int blockFrames, int waitFrames, int loss, string state)
+    [InlineData(3, 0, 5, "Jab", false)]
+    public void BlockedHit_DividedByBlockAge_AndParryOpensCounter(int blockFrames, int waitFrames, int loss, string state, bool counterSlot = true)
     {
         var p = Player();
         var h = p.GetComponent<Health>();
+        if (!counterSlot) p.GetComponent<AttackController>().CounterAttack = null;
         Input.SetButton("Fire2", true);
         Frames(blockFrames);
         Assert.True(p.GetComponent<AttackController>().Blocking);

@@ -232,6 +232,10 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
         public static void InitState(int seed) => rng = new System.Random(seed);
+        // A state holds the generator itself: InitState puts a new one in its place, so a state taken
+        // before it is left where it was.
+        public struct State { internal System.Random rng; }
+        public static State state { get => new State { rng = rng }; set => rng = value.rng; }
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * value;

@@ -24,10 +24,13 @@ namespace UnityEngine.Tilemaps
                 seed ^= location.y;
                 seed = (seed + 1185682173L + (seed << 7));
                 seed = (seed + 3197579439L) ^ (seed << 11);
-                // This reseeds Unity's shared generator, so later Random calls elsewhere continue
-                // from this per-cell state. The cast keeps only the low 32 bits of the seed.
+                // This reseeds Unity's shared generator for the pick only, then puts its state back,
+                // so later Random calls elsewhere go on as before. The cast keeps only the low 32
+                // bits of the seed.
+                var state = UnityEngine.Random.state;
                 UnityEngine.Random.InitState((int)seed);
                 tileData.sprite = m_Sprites[(int)(m_Sprites.Length * UnityEngine.Random.value)];
+                UnityEngine.Random.state = state;
             }
         }
     }
