@@ -23,8 +23,8 @@ public class InteractableDialoguestarter : Interactable
         runner.StartDialogue();
         DialogueUI.OnEndDialogueOnce += (a,b)=>
         {
-            // Also checks Unity's destroyed state, since the object may be gone before the
-            // dialogue ends.
+            // Checks Unity's destroyed state, since the object may be gone before the dialogue
+            // ends.
             if (this) GetComponent<Collider2D>().enabled = true;
         };
     }
