@@ -96,27 +96,27 @@ public class AttackController : MonoBehaviour, IControllable {
                 // Checks run in a fixed priority: dragon-punch motion, roll motion away, roll
                 // motion forward, airborne, down, open counter window, then toward. The first
                 // match with a non-null slot wins.
-                var toFrameData = NeutralAttack;
+                var pattern = NeutralAttack;
                 if (DragonPunch != null && InputToken.DPDirection == pc.Forward) {
-                    toFrameData = DragonPunch;
+                    pattern = DragonPunch;
                 } else if (BackRoll != null && InputToken.HalfRollDirection == -pc.Forward) {
-                    toFrameData = BackRoll;
+                    pattern = BackRoll;
                 } else if (BackRoll != null && pc.Grounded && InputToken.HalfRollDirection == pc.Forward) {
-                    toFrameData = BackRoll;
+                    pattern = BackRoll;
                     // A forward roll reuses BackRoll after flipping the facing, so the pattern's
                     // forward-relative forces act mirrored.
                     pc.FaceRight = !pc.FaceRight;
                 } else if (AirAttack != null && !pc.Grounded) {
-                    toFrameData = AirAttack;
+                    pattern = AirAttack;
                 } else if (DownAttack != null & down) {
-                    toFrameData = DownAttack;
+                    pattern = DownAttack;
                 } else if (CounterAttack != null && CanCounter) {
-                    toFrameData = CounterAttack;
+                    pattern = CounterAttack;
                 } else if (ForwardAttack != null & towards) {
-                    toFrameData = ForwardAttack;
+                    pattern = ForwardAttack;
                 }
 
-                StartCoroutine(PlayAttack(toFrameData));
+                StartCoroutine(PlayAttack(pattern));
                 // The press is consumed once the attack starts, so the cancel checks inside
                 // PlayAttack only react to a new press.
                 InputToken.ClearAttack();

@@ -60,13 +60,13 @@ public class Health : MonoBehaviour
         });
     }
 
-    public void Heal(int damage)
+    public void Heal(int amount)
     {
         // Loss is kept at zero or above, so healing never goes past MaxHP.
-        Loss -= damage;
+        Loss -= amount;
         Loss = Loss < 0 ? 0 : Loss;
-        FloatingNumbers.SpawnText(transform.position, damage);
-        OnHeal?.Invoke(damage);
+        FloatingNumbers.SpawnText(transform.position, amount);
+        OnHeal?.Invoke(amount);
     }
 
     IEnumerator Flash(bool quick = false)

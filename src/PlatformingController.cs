@@ -485,14 +485,14 @@ public class PlatformingController : Mobile, IControllable
     /// From the ground, a climbable point starts at 0.66 and climbs at once; otherwise 1.12 gives a
     /// 0.12-second hang before input is read.
     /// </summary>
-    private void HangToLedge(WallGrabPoint position)
+    private void HangToLedge(WallGrabPoint point)
     {
-        FaceRight = position.Forward == 1;
-        Climbable = !position.HangOnly;
-        transform.position = position.transform.position;
+        FaceRight = point.Forward == 1;
+        Climbable = !point.HangOnly;
+        transform.position = point.transform.position;
         HMomentum = 0;
         VMomentum = 0;
-        LedgeGrabDuration = (Grounded && !position.HangOnly) ? 0.66f : 1.12f;
+        LedgeGrabDuration = (Grounded && !point.HangOnly) ? 0.66f : 1.12f;
 
         Suspend = true;
     }

@@ -37,8 +37,8 @@ public class WallGrabPoint : MonoBehaviour
                     {
                         // With no Solid wall on either side, a Semisolid on the left still gives
                         // -1; anything else falls back to 1.
-                        var leftWall2 = Physics2D.BoxCast(transform.position + new Vector3(-0.2f, -0.1f), new Vector2(0.1f, 0.1f), 0, Vector2.zero, 0, LayerMask.GetMask("Semisolid"));
-                        forward = leftWall2 ? -1 : 1;
+                        var leftSemisolid = Physics2D.BoxCast(transform.position + new Vector3(-0.2f, -0.1f), new Vector2(0.1f, 0.1f), 0, Vector2.zero, 0, LayerMask.GetMask("Semisolid"));
+                        forward = leftSemisolid ? -1 : 1;
                     }
                 }
             }
