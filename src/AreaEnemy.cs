@@ -36,7 +36,7 @@ public class AreaEnemy : MonoBehaviour
         }
 
         // Example: a delay of 3 becomes 3.75 on difficulty 1 and 2.55 otherwise.
-        averageDelay *= Difficulty.Value == 1 ? 1.25f : 0.85f; ;
+        averageDelay *= Difficulty.Value == 1 ? 1.25f : 0.85f;
 
         gameObject.layer = LayerMask.NameToLayer("Pickups");
     }

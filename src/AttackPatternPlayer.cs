@@ -170,7 +170,7 @@ public class AttackPatternPlayer : MonoBehaviour
                         yield return Play(attackPattern.DPCancel);
                         i = frameData.duration;
                     }
-                    else if (attackPattern.CrouchCancel != null && (Vector2)InputToken.CurrentDirection == Vector2.down)
+                    else if (attackPattern.CrouchCancel != null && InputToken.CurrentDirection == Vector2.down)
                     {
                         InputToken.ClearAttack();
                         yield return Play(attackPattern.CrouchCancel);

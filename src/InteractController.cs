@@ -23,7 +23,7 @@ public class InteractController : MonoBehaviour, IControllable
 
         // A zero-distance cast acts as an overlap test for a one-unit box centred on this object,
         // checking only the Interactable layer.
-        var hit = Physics2D.BoxCast(transform.position, new Vector2(1, 1), 0, Vector2.zero, 0, LayerMask.GetMask("Interactable"));
+        var hit = Physics2D.BoxCast(transform.position, Vector2.one, 0, Vector2.zero, 0, LayerMask.GetMask("Interactable"));
         OverInteractable = hit;
         marker.SetActive(OverInteractable);
         if (hit)

@@ -321,7 +321,7 @@ public class PlatformingController : Mobile, IControllable
                 {
                     // Going down requires stairs directly beneath and none straight ahead. The -2
                     // vertical momentum presses the body onto the slope.
-                    if (Physics2D.CircleCast(transform.position, radius * 0.95f, new Vector2(0, -1f), 0.2f, Stairs) &&
+                    if (Physics2D.CircleCast(transform.position, radius * 0.95f, Vector2.down, 0.2f, Stairs) &&
                         !Physics2D.CircleCast(transform.position, radius * 0.95f, new Vector2(Forward, 0), 0.2f, Stairs))
                     {
                         targetMove = MovementSpeed * Forward;
@@ -333,7 +333,7 @@ public class PlatformingController : Mobile, IControllable
                 {
                     // This neutral case is reached only when already on stairs. Stair state is
                     // kept only while a stair lies below the centre.
-                    RaycastHit2D stair = Physics2D.CircleCast(transform.position, radius, new Vector2(0, -1), 0.1f, Stairs);
+                    RaycastHit2D stair = Physics2D.CircleCast(transform.position, radius, Vector2.down, 0.1f, Stairs);
                     OnStairs = stair && stair.point.y < transform.position.y;
                     VMomentum = -2;
                 }

@@ -155,7 +155,7 @@ public class SmartTile : TileBase
         var m = tileData.transform;
         // Starts from identity; only the left-facing branches replace this with a 180° Y rotation
         // that mirrors the sprite.
-        m.SetTRS(Vector3.zero, Quaternion.Euler(0, 0, 0), Vector3.one);
+        m.SetTRS(Vector3.zero, Quaternion.identity, Vector3.one);
 
         // Branches run from most specific to least: isolated tile, single-width caps and walls,
         // thin ledges, outer corners, edges, then diagonal inner corners, with Solid as the
