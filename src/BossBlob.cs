@@ -213,19 +213,19 @@ public class BossBlob : MobileEnemy
         yield return new WaitForSeconds(0.15f);
 
         float start = transform.position.x;
-        float waitTime = 1;
+        float covered = 1;
         // The body push is off during the charge, presumably so it can move through the player.
         BodyPush.gameObject.SetActive(false);
         // The charge goes on while it covered more than 0.25 units in the last 0.2 s, so a wall or
         // stop ends it.
-        while (waitTime > 0.25f)
+        while (covered > 0.25f)
         {
             cooldown = 60;
             // Example: difficulty 2 charges at 3.5.
             HMomentum = Forward * (1 + Difficulty.Value * 1.25f);
             SpawnSpike();
             yield return new WaitForSeconds(0.2f);
-            waitTime = Mathf.Abs(transform.position.x - start);
+            covered = Mathf.Abs(transform.position.x - start);
             start = transform.position.x;
         }
         BodyPush.gameObject.SetActive(true);
